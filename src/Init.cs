@@ -218,7 +218,7 @@ public class Init : MonoBehaviour
         Vector3 pOld = goClick.transform.localScale;
         // Shrinks x and y by 10%, for example 2 becomes about 1.82. The old scale is stored in
         // CClick so it can be restored.
-        goClick.transform.localScale = new Vector3(pOld.x / 1.1f, pOld.y / 1.1f, pOld.y);
+        goClick.transform.localScale = new Vector3(pOld.x / 1.1f, pOld.y / 1.1f, pOld.z);
         ACL c = new ACL();
         c.k = goClick;
         // The press feedback lasts 0.3 seconds of frame time.
