@@ -103,13 +103,10 @@ namespace UnityEngine
 
     public class Sprite
     {
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) =>
-            new Sprite { texture = texture, rect = rect, pivot = pivot, pixelsPerUnit = 100 };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { rect = rect, pixelsPerUnit = 100 };
     }
 
     public class SpriteRenderer : Component
