@@ -72,7 +72,7 @@ public class Init : MonoBehaviour
                         startPositionCamera = cameraGO.transform.position;
                     }
                 }
-                else if (touch.phase == TouchPhase.Ended)
+                else if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
                 {
                     fTouch = false;
                 }
@@ -99,7 +99,7 @@ public class Init : MonoBehaviour
 
 
             // Keys are checked in an else-if chain, so at most one key press is handled per frame.
-            // Key releases are handled in a separate chain.
+            // Key releases are checked one by one, so keys released together are all handled.
             if (Input.GetKeyDown(KeyCode.Escape))
             {
                 Escape();
@@ -139,16 +139,15 @@ public class Init : MonoBehaviour
             {
                 fRight = false;
             }
-            else if (Input.GetKeyUp(KeyCode.LeftArrow))
+            if (Input.GetKeyUp(KeyCode.LeftArrow))
             {
                 fLeft = false;
             }
-            else
             if (Input.GetKeyUp(KeyCode.UpArrow))
             {
                 fUp = false;
             }
-            else if (Input.GetKeyUp(KeyCode.DownArrow))
+            if (Input.GetKeyUp(KeyCode.DownArrow))
             {
                 fDown = false;
             }

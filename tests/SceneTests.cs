@@ -63,6 +63,7 @@ public class SceneTests
         Assert.Equal("camera (5.00, -1.00, -10.00)", Play("mousedown 600 100\nmousemove 300 150\nmouseup 0 150\nmousemove 0 600")[0]);
         Assert.Equal("camera (-1.00, -5.00, -10.00)", Play("touch Began 100 100\ntouch Moved 150 500\ntouch Moved 150 600")[0]);
         Assert.Equal("camera (-0.12, 0.00, -10.00)", Play("keydown RightArrow\nwait 0.1\nkeyup RightArrow\nwait 1")[0]);
+        Assert.Equal("camera (-0.14, -0.12, -10.00)", Play("keydown RightArrow\nkeydown UpArrow\nwait 0.1\nkeyup RightArrow UpArrow\nwait 1")[0]);
 
         Play("keydown DownArrow\nwait 5");
         Assert.InRange(Camera.main.transform.position.y, 2.97f, MathF.BitDecrement(3));

@@ -69,7 +69,7 @@ public static class Player
         Input.keysDown.Clear();
         Input.keysUp.Clear();
         Input.mouseButtonDown = Input.mouseButtonUp = false;
-        if (Input.touchCount > 0 && Input.touch.phase == TouchPhase.Ended) Input.touchCount = 0;
+        if (Input.touchCount > 0 && Input.touch.phase is TouchPhase.Ended or TouchPhase.Canceled) Input.touchCount = 0;
         else if (Input.touchCount > 0) Input.touch = new Touch { phase = TouchPhase.Stationary, position = Input.touch.position };
     }
 
@@ -85,8 +85,8 @@ public static class Player
                 Input.touchCount = 1;
                 Input.touch = new Touch { phase = Enum.Parse<TouchPhase>(words[1]), position = new Vector2(X(2), X(3)) };
                 break;
-            case "keydown": Input.keysDown.Add(Enum.Parse<KeyCode>(words[1])); break;
-            case "keyup": Input.keysUp.Add(Enum.Parse<KeyCode>(words[1])); break;
+            case "keydown": Input.keysDown.UnionWith(words.Skip(1).Select(Enum.Parse<KeyCode>)); break;
+            case "keyup": Input.keysUp.UnionWith(words.Skip(1).Select(Enum.Parse<KeyCode>)); break;
             case "wait": break;
             default: throw new FormatException("Unknown line: " + string.Join(' ', words));
         }
