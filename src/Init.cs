@@ -267,7 +267,7 @@ public class Init : MonoBehaviour
             Vector3 newPosition = cameraGO.transform.position;
             if (fRight) if (newPosition.x - delta > minX) newPosition.x = newPosition.x - delta;
             if (fLeft) if (newPosition.x + delta < maxX) newPosition.x = newPosition.x + delta;
-            if (fUp) if (newPosition.y - delta > minX) newPosition.y = newPosition.y - delta;
+            if (fUp) if (newPosition.y - delta > minY) newPosition.y = newPosition.y - delta;
             if (fDown) if (newPosition.y + delta < maxY) newPosition.y = newPosition.y + delta;
             cameraGO.transform.position = newPosition;
         }
